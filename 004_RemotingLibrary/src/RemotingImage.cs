@@ -1,0 +1,10 @@
+using System;
+
+using RemotingInterface;
+
+namespace RemotingLibrary
+{
+    public partial class RemotingImage : MarshalByRefObject, IRemotingImage
+    {
+    }
+}
