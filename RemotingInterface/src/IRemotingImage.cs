@@ -1,0 +1,8 @@
+using System;
+
+namespace RemotingInterface
+{
+    public interface IRemotingImage
+    {
+    }
+}

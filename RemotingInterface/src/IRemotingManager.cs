@@ -1,0 +1,11 @@
+using System;
+
+namespace RemotingInterface
+{
+    public interface IRemotingManager
+    {
+        T GetObject<T>(out string erroMessage) where T : class;
+
+        void InitServerUrl(string formatUrl, out string erroMessage);
+    }
+}
