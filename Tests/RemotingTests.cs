@@ -75,6 +75,23 @@ namespace RemotingTests
         }
 
         [Fact]
+        public void ClientPrintsErrorOfServerWithoutInterface()
+        {
+            // A second server on port 8001: the server's RemotingManager, whose static constructor reads
+            // the config named after its domain, publishes itself but has no interface registered.
+            string folder = Path.Combine(Path.GetTempPath(), "RemotingUnregistered");
+            Directory.CreateDirectory(folder);
+            foreach (string file in Directory.GetFiles(ClientFolder))
+                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)), true);
+            File.WriteAllText(Path.Combine(folder, "RemotingClient.exe.config"), File.ReadAllText(Path.Combine(ClientFolder, "RemotingClient.exe.config")).Replace("8000", "8001"));
+            File.WriteAllText(Path.Combine(folder, "server.config"), File.ReadAllText(Path.Combine(ServerFixture.ServerFolder, "RemotingConsoleServer.exe.config")).Replace("8000", "8001"));
+            AppDomain server = AppDomain.CreateDomain(Path.Combine(folder, "server"), null, new AppDomainSetup { ApplicationBase = ServerFixture.ServerFolder });
+            server.CreateInstance("RemotingLibrary", "RemotingLibrary.RemotingManager");
+
+            Assert.Contains("Exception: 服务端未注册的接口类型 IRemotingFile", RunClient(folder));
+        }
+
+        [Fact]
         public void RenamesAndDeletesOnServer()
         {
             string erroMessage;
@@ -105,9 +122,11 @@ namespace RemotingTests
             Assert.Equal("服务端未注册的接口类型 IRemotingImage", erroMessage);
         }
 
-        private static string RunClient()
+        private static readonly string ClientFolder = Path.Combine(ServerFixture.Root, "001_RemotingClient/bin/Debug/net48");
+
+        private static string RunClient(string folder = null)
         {
-            Process client = ServerFixture.Start(Path.Combine(ServerFixture.Root, "001_RemotingClient/bin/Debug/net48"), "RemotingClient.exe");
+            Process client = ServerFixture.Start(folder ?? ClientFolder, "RemotingClient.exe");
             client.StandardInput.WriteLine();
             string output = client.StandardOutput.ReadToEnd();
             client.WaitForExit();

@@ -12,9 +12,8 @@ namespace RemotingClient
 
             IRemotingFile remotingFile = RemotingManager.GetManager().GetObject<IRemotingFile>(out errorInfo);
 
-            // errorInfo is overwritten here, so any error from GetObject is lost; only the error
-            // reported by this call decides which branch prints.
-            string[] filesList = remotingFile.GetFileNameList("d:/Test", out errorInfo);
+            // Without a proxy, GetObject's error stays in errorInfo and decides which branch prints.
+            string[] filesList = null == remotingFile ? null : remotingFile.GetFileNameList("d:/Test", out errorInfo);
 
             if (null == errorInfo)
             {
