@@ -78,9 +78,9 @@ namespace RemotingLibrary
 			}
 			else
 			{
-				RemotingManager manager=(RemotingManager)Activator.GetObject(typeof(RemotingManager),String.Format(serverManagerUrl,typeof(RemotingManager).Name));
+				IRemotingManager manager=(RemotingManager)Activator.GetObject(typeof(RemotingManager),String.Format(serverManagerUrl,typeof(RemotingManager).Name));
 				string error;
-				((IRemotingManager)manager).InitServerUrl(serverManagerUrl,out error);
+				manager.InitServerUrl(serverManagerUrl,out error);
 				return manager;
 			}
 		}
